@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MusicList : MonoBehaviour {
+	public string[] songName;
+	public string[] song;
+
+}
