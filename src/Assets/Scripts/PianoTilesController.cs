@@ -71,9 +71,9 @@ public class PianoTilesController : MonoBehaviour {
             
             uiController.SetSongTitle(m.songName[currentSong]);
             uiController.SetBestScore(PlayerPrefs.GetInt("song" + currentSong+"m"+mode, 0));
-            songLength = song.GetClip().length;
 
         }
+        songLength = song.GetClip().length;
 
         loop = song.GetLoop();
         speeds = song.GetSpeeds();
