@@ -89,7 +89,7 @@ public class TilesRow : MonoBehaviour {
                     controller.addedBomb = true;
                     bombRow = true;
                     completed = true;
-                    tile.GetComponent<PianoTile>().IsBomb();
+                    tile.GetComponent<PianoTile>().SetBomb();
                 }
                 else { 
                     controller.addedBomb = false;
