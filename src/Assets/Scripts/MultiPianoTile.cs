@@ -7,7 +7,7 @@ public class MultiPianoTile : MonoBehaviour,IPointerUpHandler,IPointerDownHandle
 
     bool emptyTile;
     TilesRow row;
-    Animation anim,anim2;
+    Animation anim,effectAnim;
 
     public RectTransform effect;
     public GameObject sparkle;
@@ -20,7 +20,7 @@ public class MultiPianoTile : MonoBehaviour,IPointerUpHandler,IPointerDownHandle
     void Start () {
         row = transform.parent.GetComponent<TilesRow>();
         anim = GetComponent<Animation>();
-        anim2 = effect.GetComponent<Animation>();
+        effectAnim = effect.GetComponent<Animation>();
     }
     public void SetEmpty(bool empty){
         emptyTile = empty;
@@ -64,7 +64,7 @@ public class MultiPianoTile : MonoBehaviour,IPointerUpHandler,IPointerDownHandle
             ring.enabled = false;
 
             anim.Play("Complete");
-            anim2.Play("Complete");
+            effectAnim.Play("Complete");
             GameObject spark = Instantiate(sparkle, transform);
             spark.transform.localPosition += new Vector3(0, startPos.y - row.GetComponent<RectTransform>().localPosition.y - 75, 0);
     }
