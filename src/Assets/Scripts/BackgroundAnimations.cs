@@ -10,16 +10,16 @@ public class BackgroundAnimations : MonoBehaviour {
 		DOTween.Init();
 		Debug.Log ("How many:" + horizontal.Length);
 		for (int i = 0; i < horizontal.Length; i++) {
-			int dirc = -1;
+			int direction = -1;
 			if (Random.Range (-1, 1) > 0) {
-				dirc = 1;
+				direction = 1;
 			}
 
 			RectTransform rect = horizontal [i];
 			Sequence mainSequence = DOTween.Sequence ();
 
-			mainSequence.Append (rect.DORotate (new Vector3 (0, 0, dirc * 90), Random.Range (5, 8), RotateMode.Fast));
-			mainSequence.Append (rect.DORotate (new Vector3 (0, 0, -dirc * 90), Random.Range (5, 8), RotateMode.Fast));
+			mainSequence.Append (rect.DORotate (new Vector3 (0, 0, direction * 90), Random.Range (5, 8), RotateMode.Fast));
+			mainSequence.Append (rect.DORotate (new Vector3 (0, 0, -direction * 90), Random.Range (5, 8), RotateMode.Fast));
 			mainSequence.SetLoops (-1, LoopType.Yoyo);
 
 			rect.GetComponent<Image> ().DOFade (0.5f, Random.Range(5,8)).SetLoops(-1,LoopType.Yoyo);
